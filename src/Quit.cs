@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Quit : MonoBehaviour
+{
+
+    public void QuitApplication()
+    {
+        Application.Quit();
+    }
+
+}
