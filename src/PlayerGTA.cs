@@ -221,12 +221,12 @@ public class PlayerGTA : Player_MonoBehaviour
         characters.transform.localRotation = x;
         carModel.SetActive(false);
         GetComponent<Rigidbody>().detectCollisions = true;
-        GetComponent<PlayerMovement>().enabled = true;
+        GetComponent<TTPlayerLogic>().enabled = true;
         GetComponent<PlayerAnimator>().enabled = true;
         GetComponent<CharacterController>().enabled = true;
 
         cameraYaw.rotation = Quaternion.AngleAxis(Camera.main.transform.eulerAngles.y, Vector3.up);
-        GetComponent<CameraInputControl>().enabled = true;
+        GetComponent<TTCameraLogic>().enabled = true;
         GetComponent<CameraZoomControl>().enabled = true;
 
         PlayerAnimator.SetTrigger("ExitCar");
@@ -246,10 +246,10 @@ public class PlayerGTA : Player_MonoBehaviour
     {
         // Fix camera
         GetComponent<CameraZoomControl>().enabled = false;
-        GetComponent<CameraInputControl>().enabled = false;
+        GetComponent<TTCameraLogic>().enabled = false;
 
         GetComponent<CharacterController>().enabled = false;
-        GetComponent<PlayerMovement>().enabled = false;
+        GetComponent<TTPlayerLogic>().enabled = false;
         GetComponent<PlayerAnimator>().enabled = false;
         GetComponent<Rigidbody>().detectCollisions = false; // false -> Disables collision detection
 

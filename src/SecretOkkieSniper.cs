@@ -136,6 +136,7 @@ public class SecretOkkieSniper : MonoBehaviour
     System.Collections.IEnumerator StartupOkkieFoundCallback()
     {
         yield return new WaitForEndOfFrame();
+        OkkieFound(true);
     }
 
     void Start()

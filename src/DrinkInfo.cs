@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DrinkInfo : MonoBehaviour
+{
+    public int numSwigs;
+    public float drunkenPerSwig;
+}

@@ -1,0 +1,13 @@
+namespace SofaWorldCore
+{
+    public class AccountData
+    {
+        public enum Role
+        {
+            Default,
+            Henk
+        }
+
+        public Role role = Role.Default;
+    }
+}

@@ -1,0 +1,7 @@
+namespace SofaWorldCore
+{
+    public static class PlayerStateInfo
+    {
+        public static bool isInMenu;
+    }
+}

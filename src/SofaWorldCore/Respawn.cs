@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace SofaWorldCore
+{
+    public class Respawn : MonoBehaviour
+    {
+    }
+}
