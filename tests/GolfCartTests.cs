@@ -36,6 +36,7 @@ public class GolfCartTests
         Assert.Same(cart.transform, Camera.main.GetComponent<VehicleCameraController>().target);
         Assert.False(player.GetComponent<TTPlayerLogic>().enabled || player.GetComponent<TTCameraLogic>().enabled);
         Assert.True(gta.carModel.activeSelf && copy.GetComponent<PlayerGTA>().carModel.activeSelf);
+        Assert.True(player.GetComponent<TTStayinAlive>().animator.GetBool("EnterCar"));
 
         gta.ResetCar(GameObject.Find("Checkpoint1").transform);
         Assert.Equal(60f, cart.transform.position.x);
@@ -106,6 +107,10 @@ public class GolfCartTests
         Drive(gta, 1, 2);
         Assert.Equal(2f, PlayerPrefs.GetFloat("Golfbaan"), 2);
         Assert.StartsWith("New personal best! Completed 'Golfbaan' in ", Announcement.announcement);
+        var hud = GameObject.Find("Announcement").GetComponent<UnityEngine.UI.Text>();
+        Assert.Equal("Time trial started!", hud.text);
+        Play.Frames(60);
+        Assert.Equal("Checkpoint 0! 0", hud.text);
     }
 
     [Fact]

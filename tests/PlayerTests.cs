@@ -56,8 +56,12 @@ public class PlayerTests
 
         Host.SetAxis("Vertical", 0);
         Host.HoldButton("Jump", true);
+        Play.Frames(1);
+        Host.HoldButton("Jump", false);
         Play.Frames(10);
         Assert.True(player.transform.position.y > 0.2f);
+        Play.Frames(50);
+        Assert.Equal(0f, player.transform.position.y);
     }
 
     [Fact]
@@ -84,7 +88,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void NumberKeysEmoteOrDanceAndEmotingStopsWalking()
+    public void NumberKeysEmoteOrDanceAndEmotingOrChattingStopsWalking()
     {
         var player = Play.Load();
         var animator = player.GetComponent<TTStayinAlive>().animator;
@@ -100,15 +104,8 @@ public class PlayerTests
         animator.Play("Emotes");
         Host.SetAxis("Vertical", 1);
         Play.Frames(10);
-        Assert.Equal(0f, player.transform.position.z);
-    }
-
-    [Fact]
-    public void OpenChatPanelStopsWalking()
-    {
-        var player = Play.Load();
+        animator.Play("Idle");
         Example.Named("ChatPanel").SetActive(true);
-        Host.SetAxis("Vertical", 1);
         Play.Frames(10);
         Assert.Equal(0f, player.transform.position.z);
     }

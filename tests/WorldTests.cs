@@ -85,6 +85,7 @@ public class WorldTests
             Play.Frames(1, 0.1f);
         }
         Assert.InRange(last, end - 3.2f, end);
+        Assert.True(source.volume < 0.01f);
         Play.Frames(1, 899f);
         Assert.False(source.isPlaying);
         Play.Frames(2, 1f);
