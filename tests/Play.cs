@@ -28,4 +28,16 @@ static class Play
         Host.PressKey(key);
         Frames(1);
     }
+
+    // Runs frames until the source stops, and returns its time in the last frame it played.
+    public static float UntilStopped(AudioSource source)
+    {
+        float last = 0;
+        while (source.isPlaying)
+        {
+            last = source.time;
+            Frames(1, 0.1f);
+        }
+        return last;
+    }
 }

@@ -59,13 +59,8 @@ public class WorldTests
         Play.Frames(60);
         Assert.True(jukebox.volume >= 1f);
 
-        float end = jukebox.clip.length, last = 0;
-        while (jukebox.isPlaying)
-        {
-            last = jukebox.time;
-            Play.Frames(1, 0.1f);
-        }
-        Assert.InRange(last, end - 1.2f, end);
+        float end = jukebox.clip.length;
+        Assert.InRange(Play.UntilStopped(jukebox), end - 1.2f, end);
         Assert.True(jukebox.volume < 0.01f);
     }
 
@@ -78,13 +73,8 @@ public class WorldTests
         Play.Frames(1);
         Assert.True(source.isPlaying && source.volume < 0.1f);
 
-        float end = source.clip.length, last = 0;
-        while (source.isPlaying)
-        {
-            last = source.time;
-            Play.Frames(1, 0.1f);
-        }
-        Assert.InRange(last, end - 3.2f, end);
+        float end = source.clip.length;
+        Assert.InRange(Play.UntilStopped(source), end - 3.2f, end);
         Assert.True(source.volume < 0.01f);
         Play.Frames(1, 899f);
         Assert.False(source.isPlaying);
