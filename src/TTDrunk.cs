@@ -56,15 +56,19 @@ public class TTDrunk : MonoBehaviour
     public AudioClip[] slurpSounds;
     public Animator animator;
     private float aniT;
+    private int drinkAnimations;
 
     private System.Collections.IEnumerator DrinkAnimation()
     {
         // Simulate an animation event at the beginning and ending.
+        int run = ++drinkAnimations;
         aniT = 0.0f;
         // Layer 3 weight ramps up over the first 0.5 s and down over the last 0.5 s of the 2.0835
         // s run; at aniT 1.0 the weight is 1.
         while(aniT < 2.0835f)
         {
+            // A later swig restarts the animation in its own run; this one stops.
+            if(run != drinkAnimations) yield break;
             aniT += Time.deltaTime;
             animator.SetLayerWeight(3, Mathf.Min(Mathf.Clamp01((2.0835f - aniT) / 0.5f), Mathf.Clamp01(aniT / 0.5f)));
             yield return null;
@@ -129,14 +133,14 @@ public class TTDrunk : MonoBehaviour
             drunkenness -= Time.deltaTime * vomitEfficiency;
         }
 
-        drunkenness = Mathf.Clamp01(drunkenness);
-
         saturationTimer -= Time.deltaTime;
         // Sobering starts only after saturationTime has passed since the last swig.
         if(saturationTimer < 0)
         {
             drunkenness -= (Time.deltaTime / soberRate);
         }
+
+        drunkenness = Mathf.Clamp01(drunkenness);
 
         // At drunkenness 0 threshold is 0.9 and intensity twice the bloom setting; at 1 they reach
         // 0 and 15.

@@ -39,7 +39,7 @@ public class DrinkAndOkkieTests
     {
         var drunk = Play.Load().GetComponent<TTDrunk>();
         Play.Press(KeyCode.R);
-        Assert.True(TTDrunk.HowDrunk() <= 0f);
+        Assert.Equal(0f, TTDrunk.HowDrunk());
 
         drunk.SpawnBeer(Example.Named("Beer"));
         var bottle = drunk.beerBottleParent.GetChild(0).gameObject;
