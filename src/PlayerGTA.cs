@@ -111,7 +111,7 @@ public class PlayerGTA : Player_MonoBehaviour
             return;
         }
 
-        PlayerAnimator.UpdateTrigges(animator);
+        PlayerAnimator.UpdateTriggers(animator);
 
         if (Input.GetButtonDown("ToggleVehicle") && VehicleLocked() == false && SofaWorldCore.PlayerStateInfo.isInMenu == false && altTimeout < 0)
         {

@@ -15,7 +15,7 @@ namespace SofaWorldCore
             triggers.Add(name);
         }
 
-        public static void UpdateTrigges(Animator animator)
+        public static void UpdateTriggers(Animator animator)
         {
             foreach (var trigger in triggers)
                 animator.SetTrigger(trigger);
