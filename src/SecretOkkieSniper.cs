@@ -75,7 +75,7 @@ public class SecretOkkieSniper : MonoBehaviour
             // prefix.
             if(okkiesFromPlayerPrefs && PlayerPrefs.GetInt(levelPrefix + "okkie" + i, 0) == 1)
             {
-                (okkies[i] as Component).gameObject.SetActive(false);
+                okkies[i].gameObject.SetActive(false);
                 okkieMarkers[i].transform.parent.rotation = Quaternion.identity;
                 okkieMarkers[i].SetActive(true);
                 okkiesFound++;

@@ -102,7 +102,7 @@ public class TTDrunk : MonoBehaviour
             currentBeer.GetComponent<Collider>().enabled = true;
             
             currentBeer.AddComponent<BeerBottleManager>();
-            Rigidbody rb = currentBeer.AddComponent<Rigidbody>() as Rigidbody;
+            Rigidbody rb = currentBeer.AddComponent<Rigidbody>();
             rb.drag = 0.8f;
             rb.angularDrag = 0.8f;
             currentBeer.transform.parent = null;
