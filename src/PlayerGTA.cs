@@ -216,9 +216,9 @@ public class PlayerGTA : Player_MonoBehaviour
         Destroy(carInstance);
 
         humanModel.transform.localPosition = Vector3.zero;
-        var x = transform.localRotation;
+        var playerRotation = transform.localRotation;
         transform.localRotation = Quaternion.identity;
-        characters.transform.localRotation = x;
+        characters.transform.localRotation = playerRotation;
         carModel.SetActive(false);
         GetComponent<Rigidbody>().detectCollisions = true;
         GetComponent<TTPlayerLogic>().enabled = true;
