@@ -68,16 +68,16 @@ public class TTCameraLogic : MonoBehaviour
 
     void CameraInput()
     {
-        float inv = Input.GetAxis("Mouse ScrollWheel");
+        float scroll = Input.GetAxis("Mouse ScrollWheel");
         // Falls back to a second axis name only when the first reads exactly zero.
-        if (inv == 0.0f) inv = Input.GetAxis("OLD_Mouse ScrollWheel");
+        if (scroll == 0.0f) scroll = Input.GetAxis("OLD_Mouse ScrollWheel");
         // Scrolling down picks third person, scrolling up picks first person; no scroll leaves the
         // mode unchanged.
-        if (inv < 0.0f)
+        if (scroll < 0.0f)
         {
             cameraMode = CameraMode.TPS;
             UpdatePlayerModelLayer();
-        } else if (inv > 0.0f)
+        } else if (scroll > 0.0f)
         {
             cameraMode = CameraMode.FPS;
             UpdatePlayerModelLayer();
